@@ -36,7 +36,15 @@ namespace WordExpander.Model
 
 		public bool Fits( string input, string lowerInput )
 		{
-			return Typo.Equals( lowerInput );
+			return Typo.Equals( input );
+		}
+
+		/// <summary>
+		/// The search text is lower case; typo and correction are compared lower-cased.
+		/// </summary>
+		public bool IsMatch( string lowerSearchText )
+		{
+			return Typo.ToLower().Contains( lowerSearchText ) || Correction.ToLower().Contains( lowerSearchText );
 		}
 
 		/// <summary>

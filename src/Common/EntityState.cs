@@ -1,0 +1,8 @@
+namespace WordExpander.Common
+{
+    public enum EntityState
+    {
+        Clean,
+        Dirty
+    }
+}

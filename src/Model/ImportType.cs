@@ -1,0 +1,9 @@
+namespace WordExpander.Model
+{
+	public enum ImportType
+	{
+		PELibrary,
+		PlainText,
+		Csv
+	}
+}

@@ -1,0 +1,4 @@
+namespace WordExpander.Model
+{
+	public delegate void LibrariesLoadedEventHandler( Libraries libs );
+}
