@@ -97,7 +97,7 @@ namespace WordExpander.ViewModels
 
             if (FileNotPresent(Settings.Default.SelectedDBFile))
             {
-                MessageBox.Show(string.Format(Resources.Msg_DBFileDoesNotExist, Settings.Default.SelectedDBFile), Resources.Header_Startup, MessageBoxButton.OK);
+                MessageBox.Show(string.Format(Resources.Msg_DBFileDoesNotExist, Settings.Default.SelectedDBFile, App.LocalAppDataPath), Resources.Header_Startup, MessageBoxButton.OK);
                 return;
             }
 
