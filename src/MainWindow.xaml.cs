@@ -444,6 +444,11 @@ namespace WordExpander
 			}
 		}
 
+		private void MenuRename_Click(object sender, RoutedEventArgs e)
+		{
+			ViewModel.BeginEditLibrary();
+		}
+
 		private void Image_MouseDown(object sender, MouseButtonEventArgs e)
 		{
 			Library library = (sender as FrameworkElement).Tag as Library;

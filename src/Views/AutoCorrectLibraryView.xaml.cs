@@ -27,6 +27,7 @@ namespace WordExpander.Views
             if (ViewModel != null)
             {
                 ViewModel.SelectAllItemsAction = () => SelectAllPhrases();
+                ViewModel.StartSearchAction = () => txtSearch.Focus();
                 ViewModel.EnterEditMode = () =>
                     {
                         // Brings the grid's selection in line with the collection's current

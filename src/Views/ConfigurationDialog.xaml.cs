@@ -15,7 +15,8 @@ namespace WordExpander.Views
         }
 
         /// <summary>
-        /// OK and Cancel both only close the window. Neither one sets DialogResult.
+        /// OK and Cancel both close the window, after their commands have saved or reloaded the
+        /// settings. Neither one sets DialogResult.
         /// </summary>
         void btnOK_Click(object sender, RoutedEventArgs e)
         {

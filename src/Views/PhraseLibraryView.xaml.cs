@@ -3,18 +3,8 @@ using WordExpander.Common;
 
 namespace WordExpander.Views
 {
-  public class PhraseLibraryView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector
+  public partial class PhraseLibraryView : System.Windows.Controls.UserControl
   {
-    internal System.Windows.Controls.ColumnDefinition PhraseDetailColumn;
-    internal System.Windows.Controls.DataGrid grdPhrases;
-    internal System.Windows.Controls.DataGridTextColumn colDescription;
-    internal System.Windows.Controls.TextBlock lblHint;
-    internal System.Windows.Controls.GridSplitter Splitter;
-    internal PhraseDetailView PhraseDetails;
-    internal System.Windows.Controls.Label NameLabel;
-    internal System.Windows.Controls.Image Pin;
-    private bool _contentLoaded;
-
     protected WordExpander.ViewModels.PhraseLibraryViewModel ViewModel => this.DataContext as WordExpander.ViewModels.PhraseLibraryViewModel;
 
     internal void SelectAllPhrases()
@@ -159,6 +149,7 @@ namespace WordExpander.Views
       if (this.ViewModel == null)
         return;
       this.ViewModel.SelectAllItemsAction = (System.Action) (() => this.SelectAllPhrases());
+      this.ViewModel.StartSearchAction = (System.Action) (() => this.txtSearch.Focus());
       this.ViewModel.EnterEditMode = (System.Action) (() =>
       {
         // Brings the grid's selection in line with the view model's current position. Any edit on
@@ -198,62 +189,5 @@ namespace WordExpander.Views
         }
       });
     }
-
-    [System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-    public void InitializeComponent()
-    {
-      if (this._contentLoaded)
-        return;
-      this._contentLoaded = true;
-      System.Windows.Application.LoadComponent((object) this, new System.Uri("/WordExpander;component/views/phraselibraryview.xaml", System.UriKind.Relative));
-    }
-
-    [System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-    [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-    void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-    {
-      switch (connectionId)
-      {
-        case 1:
-          this.PhraseDetailColumn = (System.Windows.Controls.ColumnDefinition) target;
-          break;
-        case 2:
-          this.grdPhrases = (System.Windows.Controls.DataGrid) target;
-          this.grdPhrases.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(this.DataGrid_SelectionChanged);
-          this.grdPhrases.MouseDoubleClick += new System.Windows.Input.MouseButtonEventHandler(this.grdPhrases_MouseDoubleClick);
-          this.grdPhrases.PreviewMouseDown += new System.Windows.Input.MouseButtonEventHandler(this.grdPhrases_PreviewMouseDown);
-          this.grdPhrases.RowEditEnding += new System.EventHandler<System.Windows.Controls.DataGridRowEditEndingEventArgs>(this.grdPhrases_RowEditEnding);
-          this.grdPhrases.BeginningEdit += new System.EventHandler<System.Windows.Controls.DataGridBeginningEditEventArgs>(this.grdPhrases_BeginningEdit);
-          break;
-        case 3:
-          this.colDescription = (System.Windows.Controls.DataGridTextColumn) target;
-          break;
-        case 4:
-          this.lblHint = (System.Windows.Controls.TextBlock) target;
-          break;
-        case 5:
-          this.Splitter = (System.Windows.Controls.GridSplitter) target;
-          this.Splitter.MouseDoubleClick += new System.Windows.Input.MouseButtonEventHandler(this.Splitter_MouseDoubleClick);
-          this.Splitter.DragDelta += new System.Windows.Controls.Primitives.DragDeltaEventHandler(this.Splitter_DragDelta);
-          break;
-        case 6:
-          this.PhraseDetails = (PhraseDetailView) target;
-          break;
-        case 7:
-          this.NameLabel = (System.Windows.Controls.Label) target;
-          this.NameLabel.MouseDown += new System.Windows.Input.MouseButtonEventHandler(this.Pin_Click);
-          break;
-        case 8:
-          this.Pin = (System.Windows.Controls.Image) target;
-          this.Pin.MouseDown += new System.Windows.Input.MouseButtonEventHandler(this.Pin_Click);
-          break;
-        default:
-          this._contentLoaded = true;
-          break;
-      }
-    }
-
-    [System.Diagnostics.DebuggerNonUserCode, System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-    internal System.Delegate _CreateDelegate(System.Type delegateType, string handler) => System.Delegate.CreateDelegate(delegateType, (object) this, handler);
   }
 }
