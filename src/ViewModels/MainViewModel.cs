@@ -156,6 +156,8 @@ namespace WordExpander.ViewModels
             LoadedDatafile = info.Name;
             LoadedDataFileFullName = info.FullName;
             BackstageOpen = false;
+            RaisePropertyChanged("LoadedLibrariesCount");
+            RaisePropertyChanged("ActiveLibrariesCount");
         }
 
         /// <summary>
