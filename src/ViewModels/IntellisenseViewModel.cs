@@ -97,12 +97,13 @@ namespace WordExpander.ViewModels
             {
                 string word = Word;
                 EndWord();
-                // A trailing delimiter after a typo puts the correction in its place, the delimiter
-                // kept.
-                AutoCorrection correction = Settings.Default.TrailingDelimiters.IndexOf(character) != -1 ? FindCorrection(word) : null;
+                // Space, Return or a trailing delimiter after a typo puts the correction in its place,
+                // the key kept (Return as a line break).
+                bool endsTypo = key == VirtualKeyCode.SPACE || key == VirtualKeyCode.RETURN || Settings.Default.TrailingDelimiters.IndexOf(character) != -1;
+                AutoCorrection correction = endsTypo ? FindCorrection(word) : null;
                 if (correction != null)
                 {
-                    ReplaceWord(word, correction.Correction + character);
+                    ReplaceWord(word, correction.Correction + (key == VirtualKeyCode.RETURN ? "\n" : character.ToString()));
                     return true;
                 }
                 return false;

@@ -124,7 +124,7 @@ namespace WordExpander.ViewModels
             catch (Exception ex)
             {
                 Logger.Write(ex, TraceEventType.Information);
-                MessageBox.Show(Resources.Msg_ErrorFileHasWrongFormat, Resources.Header_Error, MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(string.Format(Resources.Msg_ErrorFileHasWrongFormat, fileName), Resources.Header_Error, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
         }
@@ -362,7 +362,7 @@ namespace WordExpander.ViewModels
             catch (Exception ex)
             {
                 Logger.Write(ex, TraceEventType.Information);
-                MessageBox.Show(Resources.Msg_ErrorCreateNewFile, Resources.Header_Error, MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(string.Format(Resources.Msg_ErrorCreateNewFile, fullName), Resources.Header_Error, MessageBoxButton.OK, MessageBoxImage.Hand);
             }
         }
 

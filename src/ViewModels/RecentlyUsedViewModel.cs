@@ -64,7 +64,7 @@ namespace WordExpander.ViewModels
 						}
 						catch(FileNotFoundException)
 						{
-							MessageBox.Show(Resources.Msg_RecentlyUsedFileNotFound, Resources.Header_FileNotFound, MessageBoxButton.OK, MessageBoxImage.Warning);
+							MessageBox.Show(string.Format(Resources.Msg_RecentlyUsedFileNotFound, SelectedItem.FullName), Resources.Header_FileNotFound, MessageBoxButton.OK, MessageBoxImage.Warning);
 							RecentlyUsed.Remove(SelectedItem.FullName);
 							ReloadList();
 						}

@@ -114,14 +114,17 @@ namespace WordExpander.Tests
 		}
 
 		[Fact]
-		public void ATypoFollowedByATrailingDelimiterIsReplacedKeepingTheDelimiter()
+		public void ATypoFollowedByASpaceOrATrailingDelimiterIsReplacedKeepingTheKey()
 		{
 			Assert.True(Type("Googel,"));
-			Assert.Equal(new[] { "Googel>Google," }, _replaced);
+			Assert.True(Type("Googel "));
+			Type("Googel");
+			Assert.True(_viewModel.KeyDown(VirtualKeyCode.RETURN, '\r'));
+			Assert.Equal(new[] { "Googel>Google,", "Googel>Google ", "Googel>Google\n" }, _replaced);
 
 			_libraries[2].IsEnabled = false;
 			Assert.False(Type("RObert."));
-			Assert.Single(_replaced);
+			Assert.Equal(3, _replaced.Count);
 		}
 	}
 }
