@@ -84,6 +84,7 @@ namespace WordExpander.ViewModels
                 }
             }
 
+            bool endsTypo = key == VirtualKeyCode.SPACE || key == VirtualKeyCode.RETURN || Settings.Default.TrailingDelimiters.IndexOf(character) != -1;
             if (char.IsLetterOrDigit(character))
             {
                 Word += character;
@@ -92,14 +93,12 @@ namespace WordExpander.ViewModels
             {
                 if (Word.Length > 0) Word = Word.Substring(0, Word.Length - 1);
             }
-            else if (key == VirtualKeyCode.SPACE || key == VirtualKeyCode.RETURN || (key == VirtualKeyCode.TAB && Settings.Default.DetectTAB)
-                || Settings.Default.LeadingDelimiters.IndexOf(character) != -1 || Settings.Default.TrailingDelimiters.IndexOf(character) != -1)
+            else if (endsTypo || (key == VirtualKeyCode.TAB && Settings.Default.DetectTAB) || Settings.Default.LeadingDelimiters.IndexOf(character) != -1)
             {
                 string word = Word;
                 EndWord();
                 // Space, Return or a trailing delimiter after a typo puts the correction in its place,
                 // the key kept (Return as a line break).
-                bool endsTypo = key == VirtualKeyCode.SPACE || key == VirtualKeyCode.RETURN || Settings.Default.TrailingDelimiters.IndexOf(character) != -1;
                 AutoCorrection correction = endsTypo ? FindCorrection(word) : null;
                 if (correction != null)
                 {
