@@ -104,13 +104,13 @@ namespace WordExpander
         private static bool CheckSingleInstanceApp()
         {
             var currentProcess = Process.GetCurrentProcess();
-            // Takes the first process with the same name as this one, excluding this process
-            // itself.
+            // Takes the first process with the same name and executable path as this one,
+            // excluding this process itself.
             var runningProcess = (from process in Process.GetProcessesByName(currentProcess.ProcessName)
                                   where
                                     process.Id != currentProcess.Id &&
                                     Assembly.GetExecutingAssembly().Location.
-                                      Replace("/", "\\") == currentProcess.MainModule.FileName
+                                      Replace("/", "\\") == process.MainModule.FileName
                                   select process).FirstOrDefault();
             if (runningProcess != null)
             {

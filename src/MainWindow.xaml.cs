@@ -90,6 +90,7 @@ namespace WordExpander
 			// create the system tray icon after some time, so the application can be 
 			// completely loaded before
 			this._timer = new System.Timers.Timer(1000);
+			this._timer.AutoReset = false;
 			this._timer.Elapsed += _timer_Elapsed;
 			this._timer.Start();
 		}
@@ -104,8 +105,7 @@ namespace WordExpander
 				  this._systemTray.Icon.ShowBalloonTip(4, Properties.Resources.Notify_AppActiveHere, Properties.Resources.Notify_ClickHereToRestore, System.Windows.Forms.ToolTipIcon.Info);
 			  }));
 
-			// System.Timers.Timer repeats by default, so it is stopped after the first tick to
-			// create the tray icon only once.
+			// The timer ticks only once (AutoReset is off), so the tray icon is created once.
 			this._timer.Stop();
 			this._timer.Dispose();
 		}

@@ -64,6 +64,7 @@ namespace WordExpander.ViewModels
 				key.SetValue("WordExpander", System.Windows.Forms.Application.ExecutablePath.ToString());
 			else
 				key.DeleteValue("WordExpander", false);
+			key.Close();
 		}
 
 		public Settings Settings

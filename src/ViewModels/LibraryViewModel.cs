@@ -58,7 +58,7 @@ namespace WordExpander.ViewModels
                     LibraryItems.Filter = LibraryFilter;
                 }
 
-                LoadedItemCount = LibraryItems.Count;
+                LoadedItemCount = CurrentLibrary.Replacements.Count();
             }
             else
             {
@@ -118,7 +118,7 @@ namespace WordExpander.ViewModels
                 Set(() => SelectedLibraryItem, value as IReplacement);
                 if (value is IReplacement == false)
                 {
-                    if (LibraryItems.IsEmpty)
+                    if (LibraryItems == null || LibraryItems.IsEmpty)
                     {
                         HintVisible = true;
                     }

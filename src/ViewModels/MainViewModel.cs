@@ -572,8 +572,8 @@ namespace WordExpander.ViewModels
 
         /// <summary>
         /// Pending grid edits are committed before writing, otherwise they would be missing from
-        /// the file. The file is saved back to the path it was loaded from. Errors are only logged
-        /// and no message is shown.
+        /// the file. The file is saved back to the path it was loaded from. Errors are logged and,
+        /// unless the file was loaded read-only, shown.
         /// </summary>
         internal void Save()
         {
@@ -592,6 +592,10 @@ namespace WordExpander.ViewModels
             catch (Exception ex)
             {
                 Logger.Write(ex, TraceEventType.Information);
+                if (!IsReadOnly)
+                {
+                    MessageBox.Show(ex.Message, Resources.Header_Error, MessageBoxButton.OK, MessageBoxImage.Hand);
+                }
             }
         }
 
