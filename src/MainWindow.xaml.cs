@@ -204,8 +204,7 @@ namespace WordExpander
 
 		private void Window_StateChanged(object sender, EventArgs e)
 		{
-			WindowState windowState = WindowState;
-			switch (windowState)
+			switch (WindowState)
 			{
 				case WindowState.Minimized:
 					ShowInTaskbar = false;

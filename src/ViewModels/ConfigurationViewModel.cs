@@ -61,7 +61,7 @@ namespace WordExpander.ViewModels
 		{
 			var key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
 			if (run == true)
-				key.SetValue("WordExpander", System.Windows.Forms.Application.ExecutablePath.ToString());
+				key.SetValue("WordExpander", System.Windows.Forms.Application.ExecutablePath);
 			else
 				key.DeleteValue("WordExpander", false);
 			key.Close();

@@ -19,7 +19,7 @@ namespace WordExpander.Views
       if (!(e.OriginalSource is System.Windows.Controls.TextBlock))
       {
         var selectedRow = this.grdPhrases.GetSelectedRow();
-        if (selectedRow != null && !((System.Windows.Controls.DataGridRow) selectedRow).IsEditing)
+        if (selectedRow != null && !selectedRow.IsEditing)
           this.grdPhrases.Focus();
       }
     }
@@ -44,14 +44,14 @@ namespace WordExpander.Views
     {
       // The header template marks whether a row is being edited. It switches here and in
       // BeginningEdit.
-      e.Row.HeaderTemplate = this.FindResource((object) "NormalRowHeader") as System.Windows.DataTemplate;
+      e.Row.HeaderTemplate = this.FindResource("NormalRowHeader") as System.Windows.DataTemplate;
     }
 
     private void grdPhrases_BeginningEdit(
       object sender,
       System.Windows.Controls.DataGridBeginningEditEventArgs e)
     {
-      e.Row.HeaderTemplate = this.FindResource((object) "EditingRowHeader") as System.Windows.DataTemplate;
+      e.Row.HeaderTemplate = this.FindResource("EditingRowHeader") as System.Windows.DataTemplate;
     }
 
     private void grdPhrases_MouseDoubleClick(
@@ -62,8 +62,8 @@ namespace WordExpander.Views
       // left alone. The event is marked handled even when the command cannot run.
       if (!(e.OriginalSource is System.Windows.Controls.ScrollViewer))
         return;
-      if (this.ViewModel.NewItemCommand.CanExecute((object) null))
-        this.ViewModel.NewItemCommand.Execute((object) null);
+      if (this.ViewModel.NewItemCommand.CanExecute(null))
+        this.ViewModel.NewItemCommand.Execute(null);
       e.Handled = true;
     }
 
@@ -133,7 +133,7 @@ namespace WordExpander.Views
       this.DataContextChanged += new System.Windows.DependencyPropertyChangedEventHandler(this.PhraseLibraryView_DataContextChanged);
       // A value above -1 means a width was saved before, and the saved collapse state is applied
       // to it. Otherwise the width set in the markup is recorded as the starting value.
-      if ((double) WordExpander.Properties.Settings.Default.WindowRightPinWidth > -1.0)
+      if (WordExpander.Properties.Settings.Default.WindowRightPinWidth > -1.0)
       {
         this.PhraseDetailColumn.Width = new System.Windows.GridLength(WordExpander.Properties.Settings.Default.WindowRightPinWidth);
         this.SetLibraryCollapse(WordExpander.Properties.Settings.Default.WindowRightPinCollapsed);
@@ -148,9 +148,9 @@ namespace WordExpander.Views
     {
       if (this.ViewModel == null)
         return;
-      this.ViewModel.SelectAllItemsAction = (System.Action) (() => this.SelectAllPhrases());
-      this.ViewModel.StartSearchAction = (System.Action) (() => this.txtSearch.Focus());
-      this.ViewModel.EnterEditMode = (System.Action) (() =>
+      this.ViewModel.SelectAllItemsAction = () => this.SelectAllPhrases();
+      this.ViewModel.StartSearchAction = () => this.txtSearch.Focus();
+      this.ViewModel.EnterEditMode = () =>
       {
         // Brings the grid's selection in line with the view model's current position. Any edit on
         // the old row is ended first so its header goes back to the normal template.
@@ -171,11 +171,11 @@ namespace WordExpander.Views
             cell.Focus();
           // Sets the header here because the row may already be editing, in which case
           // BeginningEdit does not fire again.
-          selectedRow.HeaderTemplate = this.FindResource((object) "EditingRowHeader") as System.Windows.DataTemplate;
+          selectedRow.HeaderTemplate = this.FindResource("EditingRowHeader") as System.Windows.DataTemplate;
         }
         this.grdPhrases.BeginEdit();
-      });
-      this.ViewModel.BringSelectedItemIntoViewAction = (System.Action) (() =>
+      };
+      this.ViewModel.BringSelectedItemIntoViewAction = () =>
       {
         // Any exception from scrolling is swallowed, so the caller never sees it.
         try
@@ -187,7 +187,7 @@ namespace WordExpander.Views
         catch
         {
         }
-      });
+      };
     }
   }
 }
