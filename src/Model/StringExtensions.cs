@@ -29,15 +29,15 @@ namespace WordExpander.Model
     /// </summary>
     public static string GetShortcut(this string str)
     {
-      string encaledString = Macros.RemovePlaceholder(str);
+      string withoutPlaceholders = Macros.RemovePlaceholder(str);
       string tmp = ""; 
-      foreach (string st in encaledString.Split(new char[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+      foreach (string st in withoutPlaceholders.Split(new char[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
       {
         tmp += st[0];
       }
 
       // With fewer than two initials the whole text is used, e.g. "Hello" gives "hello".
-      if (tmp.Length <2) tmp = encaledString; //if there is just one word, take it all 
+      if (tmp.Length <2) tmp = withoutPlaceholders; //if there is just one word, take it all 
       return tmp.ToLower();
     }
   }

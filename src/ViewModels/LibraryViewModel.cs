@@ -8,7 +8,7 @@ namespace WordExpander.ViewModels
     using WordExpander.Model;
     using WordExpander.Common;
     using System.Text;
-    using Ds = global::Common.Logging.Logger;
+    using global::Common.Logging;
 
     /// <summary>
     /// Subclasses supply the item list, the filter, item creation, removal and bulk add; this base
@@ -284,7 +284,7 @@ namespace WordExpander.ViewModels
             {
                 // Failures are logged and swallowed; the finally block still restores detection
                 // and this window.
-                Ds.Write(ex, System.Diagnostics.TraceEventType.Information);
+                Logger.Write(ex, System.Diagnostics.TraceEventType.Information);
             }
             finally 
             {
@@ -507,7 +507,7 @@ namespace WordExpander.ViewModels
             {
                 // Errors are logged and swallowed so a failed refresh cannot break the command
                 // that called it.
-                Ds.Write(ex, System.Diagnostics.TraceEventType.Information);
+                Logger.Write(ex, System.Diagnostics.TraceEventType.Information);
             }
         }
 

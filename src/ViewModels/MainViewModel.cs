@@ -529,12 +529,12 @@ namespace WordExpander.ViewModels
         /// </summary>
         private void ImportLibrary(object parameter)
         {
-            OpenFileDialog saveFileDlg = new OpenFileDialog();
-            saveFileDlg.FileName = "";
-            saveFileDlg.Filter = "All Supported Files|*.csv;*.txt|Comma Seperated Values|*.csv|PlainText (List of Phrases)|*.txt";
-            saveFileDlg.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            OpenFileDialog openFileDlg = new OpenFileDialog();
+            openFileDlg.FileName = "";
+            openFileDlg.Filter = "All Supported Files|*.csv;*.txt|Comma Seperated Values|*.csv|PlainText (List of Phrases)|*.txt";
+            openFileDlg.InitialDirectory = AppDomain.CurrentDomain.BaseDirectory;
 
-            bool? result = saveFileDlg.ShowDialog();
+            bool? result = openFileDlg.ShowDialog();
             if (result != null && result == true)
             {
                 try
@@ -542,10 +542,10 @@ namespace WordExpander.ViewModels
                     int count = 0;
                     using (new WaitCursor(true))
                     {
-                        count = SelectedLibrary.Import(saveFileDlg.FileName);
+                        count = SelectedLibrary.Import(openFileDlg.FileName);
                         if (SelectedLibrary.Name == string.Empty)
                         {
-                            FileInfo info = new FileInfo(saveFileDlg.FileName);
+                            FileInfo info = new FileInfo(openFileDlg.FileName);
                             SelectedLibrary.Name = Path.GetFileNameWithoutExtension(info.Name);
                         }
                         else

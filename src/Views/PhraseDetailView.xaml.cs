@@ -36,9 +36,9 @@ namespace WordExpander.Views
             // The target caret is computed before Text is replaced, because assigning Text moves
             // the caret. For example, caret 5 plus "{#date#}" (length 8) gives caret 13, just
             // after the token.
-            var oldCaretIndex = txtPhrase.CaretIndex + input.Length;
+            var newCaretIndex = txtPhrase.CaretIndex + input.Length;
             txtPhrase.Text = txtPhrase.Text.Insert(txtPhrase.CaretIndex, input);
-            txtPhrase.CaretIndex = oldCaretIndex;
+            txtPhrase.CaretIndex = newCaretIndex;
         }
 
         private void menuWantMore_Click(object sender, RoutedEventArgs e)
